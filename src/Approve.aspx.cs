@@ -72,22 +72,20 @@ namespace Dralelix.AspxWorkflow.Forms
 
         public string GetExtendedProperties(string fieldName, SPListItem item)
         {
-            bool flag = !item.Fields.ContainsField(fieldName) || item[fieldName] == null;
-            if (!flag)
+            if (item.Fields.ContainsField(fieldName) && item[fieldName] != null)
             {
                 return item[fieldName].ToString();
             }
             else
             {
-                string text = item["ows_ExtendedProperties"].ToString();
+                string extendedProperties = item["ows_ExtendedProperties"].ToString();
                 fieldName = "ows_" + fieldName + "='";
-                int num = text.IndexOf(fieldName);
-                flag = (num < 0);
-                if (!flag)
+                int start = extendedProperties.IndexOf(fieldName);
+                if (start >= 0)
                 {
-                    num += fieldName.Length;
-                    int num2 = text.IndexOf('\'', num);
-                    return text.Substring(num, num2 - num);
+                    start += fieldName.Length;
+                    int end = extendedProperties.IndexOf('\'', start);
+                    return extendedProperties.Substring(start, end - start);
                 }
                 else
                     return string.Empty;
